@@ -1,10 +1,8 @@
 using System;
 
 using Android.App;
-using Android.Runtime;
 using Android.Gms.Ads;
 using Android.Gms.Ads.Interstitial;
-using Android.Graphics;
 using Android.OS;
 using Android.Views;
 using Android.Widget;

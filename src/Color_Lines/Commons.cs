@@ -1,7 +1,6 @@
 using System;
 using System.Globalization;
 using System.IO;
-using CALVOBEX.Monogame.ColorLine;
 using Microsoft.Xna.Framework;
 using Microsoft.Xna.Framework.Content;
 using Microsoft.Xna.Framework.Graphics;

@@ -1,5 +1,4 @@
 using Android.Gms.Ads;
-using Android.Gms.Ads.Nativead;
 using Android.OS;
 
 namespace Color_Lines

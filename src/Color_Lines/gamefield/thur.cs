@@ -2,7 +2,6 @@ using System;
 using System.Linq;
 using System.Collections.Generic;
 using PhantomEngine2D.BaseObjects;
-using PhantomEngine2D.Animation;
 using Microsoft.Xna.Framework.Graphics;
 using Microsoft.Xna.Framework;
 
