@@ -4,7 +4,6 @@ using System.Globalization;
 using System.IO;
 using System.Linq;
 using CALVOBEX.Monogame.ParticleSystem;
-using Color_Lines.gamefield;
 using Color_Lines.screens.GameScreen;
 using Color_Lines.screens.HowToScreen;
 using Microsoft.Xna.Framework;
