@@ -5,8 +5,8 @@ namespace PhantomEngine2D.GUI
 {
     /// <summary>
     /// Owns one element tree laid out in a fixed area. The tree is laid out when RootElement is
-    /// set and again at the start of every Update, so changes made to elements show on the next
-    /// frame. Draw goes into the sprite batch the caller has already begun.
+    /// set, so a screen sets it once the tree is built. Draw goes into the sprite batch the
+    /// caller has already begun.
     /// </summary>
     public class GuiManager
     {
@@ -32,8 +32,8 @@ namespace PhantomEngine2D.GUI
         }
 
         /// <summary>
-        /// Lays the tree out, then lets the elements read the pointer. A Click handler may build
-        /// a new manager in its place; this one keeps working on its own tree until it returns.
+        /// Lets the elements read the pointer. A Click handler may build a new manager in its
+        /// place; this one keeps working on its own tree until it returns.
         /// </summary>
         public void Update(GameTime gameTime)
         {
@@ -42,7 +42,6 @@ namespace PhantomEngine2D.GUI
             {
                 return;
             }
-            root.Arrange(area);
             root.Update(gameTime);
         }
 
