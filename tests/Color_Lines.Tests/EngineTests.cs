@@ -129,9 +129,9 @@ namespace Color_Lines.Tests
             this.game = game;
         }
 
-        static ParticleSystem Burst(Texture2D texture)
+        static ParticleSystem Burst(Texture2D texture, int fewest = 10, int most = 20)
         {
-            return new ParticleSystem(2, texture, 10, 20, 0.1f, 0.5f, 10f, 20f, 0f, 1f, 0f, 1f, 0.5f, 1f, false, Color.Red, 1f, 0f);
+            return new ParticleSystem(2, texture, fewest, most, 0.1f, 0.5f, 10f, 20f, 0f, 1f, 0f, 1f, 0.5f, 1f, false, Color.Red, 1f, 0f);
         }
 
         [Fact]
@@ -144,7 +144,11 @@ namespace Color_Lines.Tests
                 var system = manager["emitter"].ParticleSystem;
                 system.AddParticles(new Vector2(100, 200));
                 Assert.True(system.Enabled && system.Visible);
-                Assert.InRange(system.TotalActive, 9, 19);
+                Assert.InRange(system.TotalActive, 10, 19);
+                var single = Burst(ContentData.dot, 1, 1);
+                manager.Add(new ParticleSystemHost("Single", single));
+                single.AddParticles(new Vector2(100, 200));
+                Assert.Equal(1, single.TotalActive);
                 var particles = (Particle[])typeof(ParticleSystemBase).GetField("particles", System.Reflection.BindingFlags.NonPublic | System.Reflection.BindingFlags.Instance).GetValue(system);
                 Assert.All(Array.FindAll(particles, p => p.Active), p => Assert.Equal(new Vector2(100, 200), p.position));
                 for (int i = 0; i < 20; i++)

@@ -139,9 +139,9 @@ namespace CALVOBEX.Monogame.ParticleSystem
             {
                 if (!particles[i].Active)
                 {
-                    counter += 1;
                     if (counter >= numParticlesToGenerate)
                         break;
+                    counter += 1;
 
                     if (IsDirectional)
                     {
