@@ -82,6 +82,11 @@ namespace Android.Gms.Ads
             Console.WriteLine("banner " + AdUnitId + " " + AdSize.Width + "x" + AdSize.Height + " loaded");
         }
 
+        public void Destroy()
+        {
+            Console.WriteLine("banner " + AdUnitId + " destroyed");
+        }
+
         public override void Dispose()
         {
             Console.WriteLine("banner " + AdUnitId + " removed");

@@ -142,12 +142,13 @@ namespace Color_Lines
 
         public void HideBannerAd()
         {
-            // Repeated calls do nothing. Views are detached from their parents before being
-            // disposed.
+            // Repeated calls do nothing. Views are detached from their parents, and the ad is
+            // destroyed before being disposed.
             if (ll != null)
             {
                 fl.RemoveView(ll);
                 ll.RemoveView(bannerAd);
+                bannerAd.Destroy();
                 bannerAd.Dispose();
                 bannerAd = null;
                 ll.Dispose();
@@ -240,7 +241,7 @@ namespace Color_Lines
             catch (Exception e)
             {
                 Console.WriteLine
-                    ("ERROR: MainActivity.OnCreate: Exception thrown during consent\r\n management flow: ",e);
+                    ("ERROR: MainActivity.OnCreate: Exception thrown during consent\r\n management flow: " + e);
             }
 
         }
@@ -365,7 +366,7 @@ namespace Color_Lines
             {
                 Console.WriteLine
                     ("ERROR: MainActivity.DisplayAdvertisingConsentFormIfNecessary:\r\n" +
-                    " Exception thrown: ", e);
+                    " Exception thrown: " + e);
             }
         }
 
@@ -409,7 +410,7 @@ namespace Color_Lines
             {
                 Console.WriteLine
                     ("ERROR: MainActivity.DisplayAdvertisingConsentForm:\r\n" +
-                    " Exception thrown: ",e);
+                    " Exception thrown: " + e);
             }
         }
         #endregion

@@ -123,10 +123,16 @@ namespace Color_Lines.Tests
         {
             game.Run(() =>
             {
-                Resume(Board(new Point(4, 4)), 30);
+                Resume(Board(new Point(4, 4), new Point(4, 5), new Point(0, 0), new Point(8, 8), new Point(0, 8), new Point(8, 0)), 30);
+                Tap(Cell(4, 6));
+                Tap(Cell(4, 5));
+                Play(1000);
                 Tap(Strings.menu);
                 Assert.Equal("MainScreen", ScreenManager.ActiveScreen.Name);
                 Tap(Strings.play);
+                byte[] board = Screen.Save().ToArray();
+                Tap(Strings.undo);
+                Assert.Equal(board, Screen.Save().ToArray());
                 Assert.Equal(5, Balls(Screen.Save()).Count);
                 Assert.Equal(0L, new BinaryReader(new MemoryStream(Screen._saveScore().ToArray())).ReadInt64());
             });

@@ -160,6 +160,8 @@ namespace Color_Lines.screens.GameScreen
                 gf.OnScoreChanged += Gf_OnScoreChanged;
                 gf.OnGameFinish += Gf_OnGameFinish;
                 gf.OnPremove += Gf_OnPremove;
+                // The snapshot belongs to the old field, so undo starts empty on the new one.
+                undo = null;
                 if (load == true)
                 {
                     // The board is loaded first, then the score and the next colours go onto the
