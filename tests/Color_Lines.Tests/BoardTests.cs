@@ -68,6 +68,21 @@ namespace Color_Lines.Tests
             Move(0, 0, 2, 0);
             Assert.Equal(0, board.GetObjectIdByMapPos(0, 0));
             Assert.Equal(1, board.GetObjectIdByMapPos(2, 0));
+
+            var small = new ColorLines_GameField(9, 9, null, null, new Rectangle(0, 0, 90, 90));
+            new ColorLines_GameField(9, 9, null, null, new Rectangle(0, 0, 540, 540));
+            for (int x = 0; x < 9; x++)
+                for (int y = 0; y < 9; y++)
+                    small.DeleteObject(x, y);
+            small.AddObject(1, 0, 0);
+            foreach (var at in new[] { new Point(5, 5), new Point(15, 5) })
+            {
+                small.MouseDown(at);
+                small.MouseUp(at);
+            }
+            for (int i = 0; i < 150; i++)
+                small.Update(Frame);
+            Assert.Equal(1, small.GetObjectIdByMapPos(1, 0));
         }
 
         [Fact]
@@ -85,6 +100,8 @@ namespace Color_Lines.Tests
             board.MouseUp(new Point(240, 50));
             for (int i = 0; i < 50; i++)
                 board.Update(Frame);
+            board.DeleteObject(9, 0);
+            Assert.Throws<System.Exception>(() => board.AddObject(1, 0, 9));
 
             Assert.Equal(before, board._save().ToArray());
             Assert.Equal(0, premoves);

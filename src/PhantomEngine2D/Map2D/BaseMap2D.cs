@@ -211,7 +211,7 @@ namespace PhantomEngine2D.Map2D
             // Negative coordinates always count as outside the map.
             if (X_Pos_On_Map <= -1 | Y_Pos_On_Map <= -1)
                 return false;
-            if (X_Pos_On_Map > MapSizeInCells.X | Y_Pos_On_Map > MapSizeInCells.Y)
+            if (X_Pos_On_Map >= MapSizeInCells.X | Y_Pos_On_Map >= MapSizeInCells.Y)
                 return false;
 
             return true;

@@ -22,8 +22,8 @@ namespace PhantomEngine2D.Map2D
         public Vector2 Direction { get => direction; set {direction = value; } }
 
         /// <summary>
-        /// This field is static. SetMovingSpeed on any instance changes the speed of all of them,
-        /// and the last object constructed decides the starting value.
+        /// This field is static. SetMovingSpeed on any instance changes the speed and the arrival
+        /// radius of all of them, and the last object constructed decides the starting value.
         /// </summary>
         protected static float moveSpeed = 100;
         public static float MoveSpeed { get => moveSpeed; }
@@ -48,7 +48,7 @@ namespace PhantomEngine2D.Map2D
             get { return Vector2.Distance(location, destination); }
         }
 
-        private float atDestinationLimit = 6;
+        private static float atDestinationLimit = 6;
         public bool AtDestination
         {
             get
