@@ -27,19 +27,19 @@ namespace Color_Lines
 
 
 
-        public static Texture2D Thur1;
-        public static Texture2D Thur2;
-        public static Texture2D Thur3;
+        public static Texture2D HeroGreen;
+        public static Texture2D HeroPurple;
+        public static Texture2D HeroBlue;
         public static SpriteFont font_howto;
 
 
-        public static Texture2D[] Thur1Anim1;
-        public static Texture2D[] Thur1Anum2;
-        public static Texture2D[] Thur2Anim1;
-        public static Texture2D[] Thur2Anim2;
-        public static Texture2D[] Thur3Anim1;
-        public static Texture2D[] Thur3Anim2;
-        public static Texture2D[] Thur3Anim3;
+        public static Texture2D[] HeroGreenAnim1;
+        public static Texture2D[] HeroGreenAnim2;
+        public static Texture2D[] HeroPurpleAnim1;
+        public static Texture2D[] HeroPurpleAnim2;
+        public static Texture2D[] HeroBlueAnim1;
+        public static Texture2D[] HeroBlueAnim2;
+        public static Texture2D[] HeroBlueAnim3;
 
 
 
@@ -73,20 +73,20 @@ namespace Color_Lines
             fontscore = Content.Load<SpriteFont>("fonts\\fontscore");
             font_howto= Content.Load<SpriteFont>("fonts\\font_howto");
 
-            Thur1 = Content.Load<Texture2D>("GameScreen\\heroGreen\\greenHero");
-            Thur2 = Content.Load<Texture2D>("GameScreen\\heroPurple\\heroPurple");
-            Thur3 = Content.Load<Texture2D>("GameScreen\\heroBlue\\HeroBlue");
+            HeroGreen = Content.Load<Texture2D>("GameScreen\\heroGreen\\greenHero");
+            HeroPurple = Content.Load<Texture2D>("GameScreen\\heroPurple\\heroPurple");
+            HeroBlue = Content.Load<Texture2D>("GameScreen\\heroBlue\\HeroBlue");
 
             // These seven arrays are the only assets here loaded through AnimationLoader rather
             // than Content.Load. Each call passes its own path and number, and a new animation
             // needs both.
-            Thur1Anim1= PhantomEngine2D.Helpers.AnimationLoader.Load(Commons.Content, "GameScreen\\heroGreen\\AnimEye\\skeleton-AnimEye",19);
-            Thur1Anum2= PhantomEngine2D.Helpers.AnimationLoader.Load(Commons.Content, "GameScreen\\heroGreen\\AnimUp\\skeleton-AnimUp", 17);
-            Thur2Anim1 = PhantomEngine2D.Helpers.AnimationLoader.Load(Commons.Content, "GameScreen\\heroPurple\\AnimLeft\\skeleton-AnimLeft", 22);
-            Thur2Anim2 = PhantomEngine2D.Helpers.AnimationLoader.Load(Commons.Content, "GameScreen\\heroPurple\\AnimUp\\skeleton-AnimUp", 36);
-            Thur3Anim1 = PhantomEngine2D.Helpers.AnimationLoader.Load(Commons.Content, "GameScreen\\heroBlue\\AnimEyeLeft\\skeleton-TopEyeLeft", 29);
-            Thur3Anim2 = PhantomEngine2D.Helpers.AnimationLoader.Load(Commons.Content, "GameScreen\\heroBlue\\AnimRight\\skeleton-HeroRight", 19);
-            Thur3Anim3 = PhantomEngine2D.Helpers.AnimationLoader.Load(Commons.Content, "GameScreen\\heroBlue\\AnimTop\\skeleton-Top", 29);
+            HeroGreenAnim1= PhantomEngine2D.Helpers.AnimationLoader.Load(Commons.Content, "GameScreen\\heroGreen\\AnimEye\\skeleton-AnimEye",19);
+            HeroGreenAnim2= PhantomEngine2D.Helpers.AnimationLoader.Load(Commons.Content, "GameScreen\\heroGreen\\AnimUp\\skeleton-AnimUp", 17);
+            HeroPurpleAnim1 = PhantomEngine2D.Helpers.AnimationLoader.Load(Commons.Content, "GameScreen\\heroPurple\\AnimLeft\\skeleton-AnimLeft", 22);
+            HeroPurpleAnim2 = PhantomEngine2D.Helpers.AnimationLoader.Load(Commons.Content, "GameScreen\\heroPurple\\AnimUp\\skeleton-AnimUp", 36);
+            HeroBlueAnim1 = PhantomEngine2D.Helpers.AnimationLoader.Load(Commons.Content, "GameScreen\\heroBlue\\AnimEyeLeft\\skeleton-TopEyeLeft", 29);
+            HeroBlueAnim2 = PhantomEngine2D.Helpers.AnimationLoader.Load(Commons.Content, "GameScreen\\heroBlue\\AnimRight\\skeleton-HeroRight", 19);
+            HeroBlueAnim3 = PhantomEngine2D.Helpers.AnimationLoader.Load(Commons.Content, "GameScreen\\heroBlue\\AnimTop\\skeleton-Top", 29);
 
 
           

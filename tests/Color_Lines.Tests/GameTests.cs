@@ -66,7 +66,7 @@ namespace Color_Lines.Tests
         public void Start_loads_the_content_and_opens_the_main_menu()
         {
             Assert.Equal("MainScreen", game.FirstScreen);
-            Assert.Equal(29, ContentData.Thur3Anim3.Length);
+            Assert.Equal(29, ContentData.HeroBlueAnim3.Length);
             Assert.NotNull(ContentData.font_howto);
             game.Run(() =>
             {

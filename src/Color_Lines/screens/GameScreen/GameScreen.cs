@@ -11,7 +11,7 @@ using PhantomEngine2D.ScreenManager;
 namespace Color_Lines.screens.GameScreen
 {
     /// <summary>
-    /// Play screen. It owns the field, the one-step undo snapshot and the two trophy widgets, and
+    /// Play screen. It owns the field, the one-step undo snapshot and the two hero widgets, and
     /// applies saved state only when it is next activated.
     /// </summary>
     class GameScreen : Screen
@@ -25,10 +25,10 @@ namespace Color_Lines.screens.GameScreen
         /// clears it, so only a single step back is possible.
         /// </summary>
         private UndoGameSaveData undo = null;
-        private List<thurwithtext> RecordThurList = new List<thurwithtext>();
-        private List<thurwithtext> ScoreThurList = new List<thurwithtext>();
-        private int recordthurtodraw;
-        private int scorethurtodraw;
+        private List<HeroWithText> RecordHeroList = new List<HeroWithText>();
+        private List<HeroWithText> ScoreHeroList = new List<HeroWithText>();
+        private int recordherotodraw;
+        private int scoreherotodraw;
         private Rectangle nextcolorsize = new Rectangle(0, 0, 28, 28);
         private MemoryStream ms;
         private MemoryStream mssccore;
@@ -51,17 +51,17 @@ namespace Color_Lines.screens.GameScreen
             gf.OnGameFinish += Gf_OnGameFinish;
             gf.OnPremove += Gf_OnPremove;
 
-            RecordThurList.Clear();
-            RecordThurList.Add(new thurwithtext(new Point(105, 580), ContentData.Thur1, new List<Texture2D[]>() { ContentData.Thur1Anim1, ContentData.Thur1Anum2 }, ContentData.fontscore) { Text = Strings.record, Score = "0" });
-            RecordThurList.Add(new thurwithtext(new Point(105, 580), ContentData.Thur2, new List<Texture2D[]>() { ContentData.Thur2Anim1, ContentData.Thur2Anim2 }, ContentData.fontscore) { Text = Strings.record, Score = "0" });
-            RecordThurList.Add(new thurwithtext(new Point(105, 580), ContentData.Thur3, new List<Texture2D[]>() { ContentData.Thur3Anim1, ContentData.Thur3Anim2, ContentData.Thur3Anim3 }, ContentData.fontscore) { Text = Strings.record, Score = "0" });
+            RecordHeroList.Clear();
+            RecordHeroList.Add(new HeroWithText(new Point(105, 580), ContentData.HeroGreen, new List<Texture2D[]>() { ContentData.HeroGreenAnim1, ContentData.HeroGreenAnim2 }, ContentData.fontscore) { Text = Strings.record, Score = "0" });
+            RecordHeroList.Add(new HeroWithText(new Point(105, 580), ContentData.HeroPurple, new List<Texture2D[]>() { ContentData.HeroPurpleAnim1, ContentData.HeroPurpleAnim2 }, ContentData.fontscore) { Text = Strings.record, Score = "0" });
+            RecordHeroList.Add(new HeroWithText(new Point(105, 580), ContentData.HeroBlue, new List<Texture2D[]>() { ContentData.HeroBlueAnim1, ContentData.HeroBlueAnim2, ContentData.HeroBlueAnim3 }, ContentData.fontscore) { Text = Strings.record, Score = "0" });
 
-            ScoreThurList.Clear();
-            ScoreThurList.Add(new thurwithtext(new Point(395, 580), ContentData.Thur1, new List<Texture2D[]>() { ContentData.Thur1Anim1, ContentData.Thur1Anum2 }, ContentData.fontscore) { Text = Strings.score, Score = "0" });
-            // Score trophies 1 and 2 start with the record caption, but OnActivateScreen sets the
+            ScoreHeroList.Clear();
+            ScoreHeroList.Add(new HeroWithText(new Point(395, 580), ContentData.HeroGreen, new List<Texture2D[]>() { ContentData.HeroGreenAnim1, ContentData.HeroGreenAnim2 }, ContentData.fontscore) { Text = Strings.score, Score = "0" });
+            // Score heroes 1 and 2 start with the record caption, but OnActivateScreen sets the
             // caption of whichever one is drawn.
-            ScoreThurList.Add(new thurwithtext(new Point(395, 580), ContentData.Thur2, new List<Texture2D[]>() { ContentData.Thur2Anim1, ContentData.Thur2Anim2 }, ContentData.fontscore) { Text = Strings.record, Score = "0" });
-            ScoreThurList.Add(new thurwithtext(new Point(395, 580), ContentData.Thur3, new List<Texture2D[]>() { ContentData.Thur3Anim1, ContentData.Thur3Anim2, ContentData.Thur3Anim3 }, ContentData.fontscore) { Text = Strings.record, Score = "0" });
+            ScoreHeroList.Add(new HeroWithText(new Point(395, 580), ContentData.HeroPurple, new List<Texture2D[]>() { ContentData.HeroPurpleAnim1, ContentData.HeroPurpleAnim2 }, ContentData.fontscore) { Text = Strings.record, Score = "0" });
+            ScoreHeroList.Add(new HeroWithText(new Point(395, 580), ContentData.HeroBlue, new List<Texture2D[]>() { ContentData.HeroBlueAnim1, ContentData.HeroBlueAnim2, ContentData.HeroBlueAnim3 }, ContentData.fontscore) { Text = Strings.record, Score = "0" });
         }
 
         /// <summary>
@@ -140,8 +140,8 @@ namespace Color_Lines.screens.GameScreen
                     gf.Colors[gf._nextid[i] - 1]);
             }
 
-            RecordThurList[recordthurtodraw].Draw(Commons.SpriteBatch, gameTime);
-            ScoreThurList[scorethurtodraw].Draw(Commons.SpriteBatch, gameTime);
+            RecordHeroList[recordherotodraw].Draw(Commons.SpriteBatch, gameTime);
+            ScoreHeroList[scoreherotodraw].Draw(Commons.SpriteBatch, gameTime);
 
             Commons.SpriteBatch.End();
             base.Draw(gameTime);
@@ -208,19 +208,19 @@ namespace Color_Lines.screens.GameScreen
                 }
             }
 
-            // There are three trophy styles. The record and score widgets pick different ones, and
-            // with three styles the retry loop ends quickly.
-            recordthurtodraw = Commons.r.Next(RecordThurList.Count);
-            RecordThurList[recordthurtodraw].Text = Strings.record;
-            RecordThurList[recordthurtodraw].Score = Record.ToString();
+            // There are three heroes. The record and score widgets pick different ones, and
+            // with three of them the retry loop ends quickly.
+            recordherotodraw = Commons.r.Next(RecordHeroList.Count);
+            RecordHeroList[recordherotodraw].Text = Strings.record;
+            RecordHeroList[recordherotodraw].Score = Record.ToString();
 
             do
             {
-                scorethurtodraw = Commons.r.Next(ScoreThurList.Count);
-            } while (recordthurtodraw == scorethurtodraw);
+                scoreherotodraw = Commons.r.Next(ScoreHeroList.Count);
+            } while (recordherotodraw == scoreherotodraw);
 
-            ScoreThurList[scorethurtodraw].Text = Strings.score;
-            ScoreThurList[scorethurtodraw].Score = gf.GetScore.ToString();
+            ScoreHeroList[scoreherotodraw].Text = Strings.score;
+            ScoreHeroList[scoreherotodraw].Score = gf.GetScore.ToString();
             return base.OnActivateScreen();
         }
 
@@ -287,7 +287,7 @@ namespace Color_Lines.screens.GameScreen
                 gf.LoadUndo(undo);
                 // The score shown is updated here directly, as restoring the snapshot is not
                 // assumed to raise OnScoreChanged.
-                ScoreThurList[scorethurtodraw].Score = gf.GetScore.ToString();
+                ScoreHeroList[scoreherotodraw].Score = gf.GetScore.ToString();
                 undo = null;
             }
         }
@@ -301,7 +301,7 @@ namespace Color_Lines.screens.GameScreen
         {
             // GameResults.Score is how the final score reaches FinishScreen.
             GameResults.Score = Score;
-            ScoreThurList[scorethurtodraw].Score = Score.ToString();
+            ScoreHeroList[scoreherotodraw].Score = Score.ToString();
         }
 
         /// <summary>
@@ -328,8 +328,8 @@ namespace Color_Lines.screens.GameScreen
         {
             gf.Update(gameTime);
             gm.Update(gameTime);
-            RecordThurList[recordthurtodraw].Update(gameTime);
-            ScoreThurList[scorethurtodraw].Update(gameTime);
+            RecordHeroList[recordherotodraw].Update(gameTime);
+            ScoreHeroList[scoreherotodraw].Update(gameTime);
 
             // Down and up are passed on separately, so the field decides whether a press followed
             // by a release counts as a selection or a move.

@@ -9,26 +9,26 @@ namespace Color_Lines.gamefield;
 /// <summary>
 /// A character sprite with its score and a caption centred beneath it.
 /// </summary>
-class thurwithtext
+class HeroWithText
 {
     readonly Point pos;
     readonly SpriteFont font;
 
-    thur thur;
-    readonly int thursize = 70;
+    Hero hero;
+    readonly int herosize = 70;
     string _text = ",";
     Vector2 textsize = Vector2.Zero;
     string _score = "0";
     Vector2 scoretextsize = Vector2.Zero;
 
-    public thurwithtext(Point pos, Texture2D texture, List<Texture2D[]> anims, SpriteFont font)
+    public HeroWithText(Point pos, Texture2D texture, List<Texture2D[]> anims, SpriteFont font)
     {
-        // The sprite is shifted left by half of thursize so it sits centred on pos.X; thursize
+        // The sprite is shifted left by half of herosize so it sits centred on pos.X; herosize
         // (70) is used for layout only, while the sprite itself is created 60 by 66.
-        thur = new thur(pos.X - thursize / 2, pos.Y, texture, 60, 66);
+        hero = new Hero(pos.X - herosize / 2, pos.Y, texture, 60, 66);
         foreach (Texture2D[] item in anims)
         {
-            thur.AddAnimation(item);
+            hero.AddAnimation(item);
         }
         this.pos = pos;
         this.font = font;
@@ -57,19 +57,19 @@ class thurwithtext
     }
     public void Update(GameTime gameTime)
     {
-        thur.Update(gameTime);
+        hero.Update(gameTime);
     }
     public void Draw(SpriteBatch spriteBatch, GameTime gameTime)
     {
-        thur.Draw(spriteBatch, gameTime);
+        hero.Draw(spriteBatch, gameTime);
 
         // The caption goes one line below the score: the score is drawn at pos.Y + 70, and the
         // caption is a further text height down.
-        var textpos = new Vector2(pos.X - textsize.X / 2, pos.Y + thursize + textsize.Y);
+        var textpos = new Vector2(pos.X - textsize.X / 2, pos.Y + herosize + textsize.Y);
         spriteBatch.DrawString(font, _text, textpos, Color.White);
 
         // Subtracting half the measured width centres the score horizontally on pos.X.
-        var scoretextpos = new Vector2(pos.X - scoretextsize.X / 2, pos.Y + thursize);
+        var scoretextpos = new Vector2(pos.X - scoretextsize.X / 2, pos.Y + herosize);
         spriteBatch.DrawString(font, _score, scoretextpos, Color.White);
 
     }
@@ -78,11 +78,11 @@ class thurwithtext
 /// An animation that plays once and then stays on its last frame until StartAnimation is called
 /// again.
 /// </summary>
-class thur_animation : PhantomEngine2D.BaseObjects.BaseObject
+class HeroAnimation : PhantomEngine2D.BaseObjects.BaseObject
 {
 
     public bool Finished = false;
-    public thur_animation(int X, int Y, Texture2D[] texture, int width, int height) : base(X, Y, texture, width, height)
+    public HeroAnimation(int X, int Y, Texture2D[] texture, int width, int height) : base(X, Y, texture, width, height)
     {
 
     }

@@ -7,7 +7,7 @@ using Microsoft.Xna.Framework;
 
 namespace Color_Lines.gamefield
 {
-    class thur : BaseObject
+    class Hero : BaseObject
     {
         int _interval;
         public int Interval
@@ -24,19 +24,19 @@ namespace Color_Lines.gamefield
         }
 
 
-        private List<thur_animation> animations = new List<thur_animation>();
+        private List<HeroAnimation> animations = new List<HeroAnimation>();
         static Random r = new Random();
         int _curinterval;
-        public thur(int XPos, int YPos, Texture2D texture, int width, int height) : base(XPos, YPos, texture, width, height)
+        public Hero(int XPos, int YPos, Texture2D texture, int width, int height) : base(XPos, YPos, texture, width, height)
         {
             Interval = 10000;
         }
         public void AddAnimation(Texture2D[] anim)
         {
-            thur_animation an = new thur_animation((int)Pos.X, (int)Pos.Y, anim, width, height);
+            HeroAnimation an = new HeroAnimation((int)Pos.X, (int)Pos.Y, anim, width, height);
             animations.Add(an);
         }
-        thur_animation m;
+        HeroAnimation m;
         public override Vector2 Pos
         {
 
@@ -46,7 +46,7 @@ namespace Color_Lines.gamefield
                 // Animations follow the sprite's position so they play in the same place.
                 if (animations.Count > 0)
                 {
-                    foreach (thur_animation o in animations)
+                    foreach (HeroAnimation o in animations)
                     {
                         o.Pos = value;
                     }
@@ -62,7 +62,7 @@ namespace Color_Lines.gamefield
             // animation plays to its end and the wait starts again from zero.
             if (_curinterval < _interval)
             {
-                _curinterval += (int)gameTime.ElapsedGameTime.Milliseconds;
+                _curinterval += gameTime.ElapsedGameTime.Milliseconds;
             }
             else
             {
