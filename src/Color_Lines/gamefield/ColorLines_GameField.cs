@@ -112,7 +112,7 @@ namespace Color_Lines.gamefield
             // take 36 bytes.
             try
             {
-                for (int i = 0; i < 3; i++)
+                for (int i = 0; i < _nextid.Length; i++)
                 {
                     int id = binaryReader.ReadInt32();
                     int x = binaryReader.ReadInt32();
@@ -146,7 +146,7 @@ namespace Color_Lines.gamefield
         private void GenNextIds()
         {
             NextTiles.Clear();
-            for (int i = 0; i < 3; i++)
+            for (int i = 0; i < _nextid.Length; i++)
             {
                 int id = Commons.r.Next(1, _colors.Length + 1);
                 _nextid[i] = id;
@@ -208,8 +208,7 @@ namespace Color_Lines.gamefield
                         if (repeat)
                         {
 
-                            Point i = temp[Commons.r.Next(temp.Count)];
-                            pos = new Point(i.X, i.Y);
+                            pos = temp[Commons.r.Next(temp.Count)];
 
                         }
                     } while (repeat);
@@ -271,15 +270,14 @@ namespace Color_Lines.gamefield
             do
             {
                 objcount = 0;
-                List<MyStruct> data = GetMatches();
+                List<LineCell> data = GetMatches();
 
                 if (data != null)
                 {
                     if (data.Count >= 5)
                     {
-                        foreach (MyStruct i in data)
+                        foreach (LineCell p in data)
                         {
-                            MyStruct p = i;
                             FadeOutObj obj = new FadeOutObj(p.pos.X, p.pos.Y, ContentData.tile, (int)tileheight, (int)tilewidth, p.id);
                             obj.Color = _colors[(p.id) - 1];
                             obj.Pos += GetMapPos();
@@ -314,15 +312,14 @@ namespace Color_Lines.gamefield
                 do
                 {
                     objcount = 0;
-                    List<MyStruct> data2 = GetMatches();
+                    List<LineCell> data2 = GetMatches();
 
                     if (data2 != null)
                     {
                         if (data2.Count >= 5)
                         {
-                            foreach (MyStruct i in data2)
+                            foreach (LineCell p in data2)
                             {
-                                MyStruct p = i;
                                 FadeOutObj obj = new FadeOutObj(p.pos.X, p.pos.Y, ContentData.tile, (int)tileheight, (int)tilewidth, p.id);
                                 obj.Color = _colors[(p.id) - 1];
                                 obj.Pos += GetMapPos();
@@ -445,9 +442,9 @@ namespace Color_Lines.gamefield
                 }
             }
         }
-        struct MyStruct
+        struct LineCell
         {
-            public MyStruct(Point pos, int id)
+            public LineCell(Point pos, int id)
             {
                 this.pos = pos;
                 this.id = id;
@@ -459,10 +456,10 @@ namespace Color_Lines.gamefield
         /// Two entries are equal when both the cell and the id match; the Union in linesCombine
         /// uses this to merge crossing lines without counting a shared cell twice.
         /// </summary>
-        class MyStructComparer : IEqualityComparer<MyStruct>
+        class LineCellComparer : IEqualityComparer<LineCell>
         {
 
-            public bool Equals(MyStruct p1, MyStruct p2)
+            public bool Equals(LineCell p1, LineCell p2)
             {
                 if (p1.id == p2.id && p1.pos == p2.pos)
                 {
@@ -474,7 +471,7 @@ namespace Color_Lines.gamefield
             // If Equals() returns true for a pair of objects
             // then GetHashCode() must return the same value for these objects.
 
-            public int GetHashCode(MyStruct p)
+            public int GetHashCode(LineCell p)
             {
                 return p.GetHashCode();
             }
@@ -484,24 +481,24 @@ namespace Color_Lines.gamefield
         /// merge of a run of five or more with the runs that cross it. Returns null when no ball is
         /// on the board.
         /// </summary>
-        private List<MyStruct> GetMatches()
+        private List<LineCell> GetMatches()
         {
-            List<List<MyStruct>> struct3 = new List<List<MyStruct>>();
+            List<List<LineCell>> lines = new List<List<LineCell>>();
             for (int i = 0; i < MapSizeInCells.X; i++)
             {
                 // Runs are built column by column; a run breaks on any change of id, and empty
                 // cells (id 0) form runs too, which are removed below.
-                struct3.Add(new List<MyStruct>() { new MyStruct(new Point(i, 0), GetObjectIdByMapPos(i, 0)) });
+                lines.Add(new List<LineCell>() { new LineCell(new Point(i, 0), GetObjectIdByMapPos(i, 0)) });
                 for (int k = 1; k < MapSizeInCells.Y; k++)
                 {
-                    List<MyStruct> last_struct = struct3[struct3.Count - 1];
-                    if (last_struct[last_struct.Count - 1].id == GetObjectIdByMapPos(i, k))
+                    List<LineCell> last_line = lines[lines.Count - 1];
+                    if (last_line[last_line.Count - 1].id == GetObjectIdByMapPos(i, k))
                     {
-                        last_struct.Add(new MyStruct(new Point(i, k), GetObjectIdByMapPos(i, k)));
+                        last_line.Add(new LineCell(new Point(i, k), GetObjectIdByMapPos(i, k)));
                     }
                     else
                     {
-                        struct3.Add(new List<MyStruct>() { new MyStruct(new Point(i, k), GetObjectIdByMapPos(i, k)) });
+                        lines.Add(new List<LineCell>() { new LineCell(new Point(i, k), GetObjectIdByMapPos(i, k)) });
                     }
                 }
             }
@@ -509,17 +506,17 @@ namespace Color_Lines.gamefield
             for (int i = 0; i < (MapSizeInCells.Y); i++)
             {
 
-                struct3.Add(new List<MyStruct>() { new MyStruct(new Point(0, i), GetObjectIdByMapPos(0, i)) });
+                lines.Add(new List<LineCell>() { new LineCell(new Point(0, i), GetObjectIdByMapPos(0, i)) });
                 for (int k = 1; k < MapSizeInCells.X; k++)
                 {
-                    List<MyStruct> last_struct = struct3[struct3.Count - 1];
-                    if (last_struct[last_struct.Count - 1].id == GetObjectIdByMapPos(k, i))
+                    List<LineCell> last_line = lines[lines.Count - 1];
+                    if (last_line[last_line.Count - 1].id == GetObjectIdByMapPos(k, i))
                     {
-                        last_struct.Add(new MyStruct(new Point(k, i), GetObjectIdByMapPos(k, i)));
+                        last_line.Add(new LineCell(new Point(k, i), GetObjectIdByMapPos(k, i)));
                     }
                     else
                     {
-                        struct3.Add(new List<MyStruct>() { new MyStruct(new Point(k, i), GetObjectIdByMapPos(k, i)) });
+                        lines.Add(new List<LineCell>() { new LineCell(new Point(k, i), GetObjectIdByMapPos(k, i)) });
                     }
                 }
             }
@@ -528,37 +525,37 @@ namespace Color_Lines.gamefield
             {
                 for (int i = 0; i < MapSizeInCells.X; i++)
                 {
-                    struct3.Add(new List<MyStruct>() { new MyStruct(new Point(i, j), GetObjectIdByMapPos(i, j)) });
-                    List<MyStruct> last_struct = struct3[struct3.Count - 1];
+                    lines.Add(new List<LineCell>() { new LineCell(new Point(i, j), GetObjectIdByMapPos(i, j)) });
+                    List<LineCell> last_line = lines[lines.Count - 1];
 
-                    GetDiagonalRow11(last_struct);
+                    GetDiagonalRowDown(last_line);
                 }
             }
             for (int j = 0; j < MapSizeInCells.Y; j++)
             {
                 for (int i = 0; i < MapSizeInCells.X; i++)
                 {
-                    struct3.Add(new List<MyStruct>() { new MyStruct(new Point(i, j), GetObjectIdByMapPos(i, j)) });
-                    List<MyStruct> last_struct = struct3[struct3.Count - 1];
+                    lines.Add(new List<LineCell>() { new LineCell(new Point(i, j), GetObjectIdByMapPos(i, j)) });
+                    List<LineCell> last_line = lines[lines.Count - 1];
 
-                    GetDiagonalRow12(last_struct);
+                    GetDiagonalRowUp(last_line);
                 }
             }
 
             // Runs of empty cells are removed before matching, so they can never be chosen as the
             // largest.
-            for (int i = struct3.Count - 1; i >= 0; i--)
+            for (int i = lines.Count - 1; i >= 0; i--)
             {
-                List<MyStruct> temp = struct3[i];
+                List<LineCell> temp = lines[i];
 
                 if (temp[0].id == 0)
                 {
-                    struct3.RemoveAt(i);
+                    lines.RemoveAt(i);
 
                 }
             }
 
-            if (struct3.Count > 1)
+            if (lines.Count > 1)
             {
 
 
@@ -566,9 +563,9 @@ namespace Color_Lines.gamefield
                 bool secondadded = false;
 
 
-                List<List<MyStruct>> sorted = new List<List<MyStruct>>();
-                sorted.AddRange(struct3);
-                List<MyStruct> finalstructb = new List<MyStruct>();
+                List<List<LineCell>> sorted = new List<List<LineCell>>();
+                sorted.AddRange(lines);
+                List<LineCell> bestmerged = new List<LineCell>();
 
                 int downmax = sorted.Count;
                 // A run of five or more is merged with every run of two or more that shares a ball
@@ -576,21 +573,21 @@ namespace Color_Lines.gamefield
                 // holds more than five balls.
                 for (int index = 0; index < downmax - 1; index++)
                 {
-                    List<MyStruct> finalstruct = new List<MyStruct>();
-                    List<MyStruct> a = sorted[index];
-                    finalstruct.AddRange(a);
+                    List<LineCell> merged = new List<LineCell>();
+                    List<LineCell> a = sorted[index];
+                    merged.AddRange(a);
                     if (a.Count >= 5)
                     {
 
                         int upindex = 0;
-                        int uodmax = downmax - 1;
-                        for (; upindex < uodmax; upindex++)
+                        int upmax = downmax - 1;
+                        for (; upindex < upmax; upindex++)
                         {
                             if (index == upindex)
                             {
                                 continue;
                             }
-                            List<MyStruct> b = sorted[upindex];
+                            List<LineCell> b = sorted[upindex];
 
 
                             if (b.Count < 2)
@@ -598,13 +595,13 @@ namespace Color_Lines.gamefield
                                 continue;
                             }
 
-                            foreach (MyStruct o in a)
+                            foreach (LineCell o in a)
                             {
-                                foreach (MyStruct k in b)
+                                foreach (LineCell k in b)
                                 {
                                     if (o.id == k.id && o.pos == k.pos)
                                     {
-                                        finalstruct = linesCombine(finalstruct, b);
+                                        merged = linesCombine(merged, b);
                                         secondadded = true;
                                     }
 
@@ -617,11 +614,11 @@ namespace Color_Lines.gamefield
                     }
                     if (secondadded)
                     {
-                        if (finalstruct.Count > 5)
+                        if (merged.Count > 5)
                         {
-                            if (finalstructb.Count < finalstruct.Count)
+                            if (bestmerged.Count < merged.Count)
                             {
-                                finalstructb = finalstruct;
+                                bestmerged = merged;
                                 firstadded = true;
                             }
                         }
@@ -631,21 +628,21 @@ namespace Color_Lines.gamefield
                 }
                 if (firstadded)
                 {
-                    struct3.Add(finalstructb);
+                    lines.Add(bestmerged);
                 }
             }
 
-            if (struct3.Count > 0)
+            if (lines.Count > 0)
             {
-                List<MyStruct> max = new List<MyStruct>();
-                for (int i = 0; i < struct3.Count; i++)
+                List<LineCell> max = new List<LineCell>();
+                for (int i = 0; i < lines.Count; i++)
                 {
-                    List<MyStruct> a = struct3[i];
+                    List<LineCell> a = lines[i];
                     // A tie keeps the earlier group, so plain columns win over rows and diagonals
                     // of equal length.
                     if (max.Count < a.Count && a[0].id > 0)
                     {
-                        max = struct3[i];
+                        max = lines[i];
                     }
                 }
                 if (max[0].id > 0)
@@ -655,12 +652,10 @@ namespace Color_Lines.gamefield
             }
             return null;
         }
-        private List<MyStruct> linesCombine(List<MyStruct> a, List<MyStruct> b)
+        private List<LineCell> linesCombine(List<LineCell> a, List<LineCell> b)
         {
 
-            List<MyStruct> finalb = new List<MyStruct>();
-            finalb = (a.Union(b, new MyStructComparer()).ToList());
-            return finalb;
+            return a.Union(b, new LineCellComparer()).ToList();
 
 
         }
@@ -668,10 +663,10 @@ namespace Color_Lines.gamefield
         /// Follows the down-right diagonal while the next cell holds the same id, one cell at a
         /// time.
         /// </summary>
-        private List<MyStruct> GetDiagonalRow11(List<MyStruct> list)
+        private List<LineCell> GetDiagonalRowDown(List<LineCell> list)
         {
 
-            MyStruct a = list[list.Count - 1];
+            LineCell a = list[list.Count - 1];
 
 
             Point d = new Point(a.pos.X + 1, a.pos.Y + 1);
@@ -681,9 +676,9 @@ namespace Color_Lines.gamefield
                 {
                     if ((GetObjectIdByMapPos(d) == a.id))
                     {
-                        MyStruct x = new MyStruct(d, GetObjectIdByMapPos(d));
+                        LineCell x = new LineCell(d, GetObjectIdByMapPos(d));
                         list.Add(x);
-                        GetDiagonalRow11(list);
+                        GetDiagonalRowDown(list);
                     }
                 }
             }
@@ -694,9 +689,9 @@ namespace Color_Lines.gamefield
         /// <summary>
         /// The mirror case, stepping right and up.
         /// </summary>
-        private List<MyStruct> GetDiagonalRow12(List<MyStruct> list)
+        private List<LineCell> GetDiagonalRowUp(List<LineCell> list)
         {
-            MyStruct a = list[list.Count - 1];
+            LineCell a = list[list.Count - 1];
             Point d = new Point(a.pos.X + 1, a.pos.Y - 1);
             if (IsInMap(d))
             {
@@ -704,9 +699,9 @@ namespace Color_Lines.gamefield
                 {
                     if ((GetObjectIdByMapPos(d) == a.id))
                     {
-                        MyStruct x = new MyStruct(d, GetObjectIdByMapPos(d));
+                        LineCell x = new LineCell(d, GetObjectIdByMapPos(d));
                         list.Add(x);
-                        GetDiagonalRow12(list);
+                        GetDiagonalRowUp(list);
                     }
                 }
             }
