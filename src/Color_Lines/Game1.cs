@@ -115,17 +115,6 @@ namespace Color_Lines
 
             ContentData.LoadData(Commons.Content);
 
-            int h = GraphicsDevice.PresentationParameters.BackBufferHeight;
-            int w = GraphicsDevice.PresentationParameters.BackBufferWidth;
-            int smaller = w / 4;
-            if (w > h)
-            {
-                smaller = h / 4;
-            }
-            int halfw = w / 2;
-            int halfs = smaller / 2;
-            int halfh = h / 2;
-            int quarter = smaller / 2;
             // Screen creation is deferred to the first Update through GenScreens.
             genscreen = true;
         }
@@ -145,25 +134,23 @@ namespace Color_Lines
             realscreenwidth = GraphicsDevice.PresentationParameters.BackBufferWidth;
             realscreenheight = GraphicsDevice.PresentationParameters.BackBufferHeight;
 
-            virtualscreen = new Rectangle(0, 0, (int)(((double)realscreenheight * (double)virtWidth) / virtHeight), realscreenheight);
+            virtualscreen = new Rectangle(0, 0, (int)(((double)realscreenheight * virtWidth) / virtHeight), realscreenheight);
 
-            double resizecof = ((double)virtHeight) / ((double)realscreenheight);
+            double resizecof = ((double)virtHeight) / realscreenheight;
             if (realscreenwidth < virtualscreen.Width)
             {
-                virtualscreen = new Rectangle(0, 0, realscreenwidth, (int)(((double)realscreenwidth * (double)virtHeight) / virtWidth));
-                resizecof = ((double)virtWidth) / ((double)realscreenwidth);
+                virtualscreen = new Rectangle(0, 0, realscreenwidth, (int)(((double)realscreenwidth * virtHeight) / virtWidth));
+                resizecof = ((double)virtWidth) / realscreenwidth;
             }
-            // lscrollx holds the vertical margin and lscrolly the horizontal one. They feed
-            // Y/shifty and X/shiftx respectively.
-            int lscrollx = (realscreenheight - virtualscreen.Height) / 2;
-            int lscrolly = (realscreenwidth - virtualscreen.Width) / 2;
+            int shifty = (realscreenheight - virtualscreen.Height) / 2;
+            int shiftx = (realscreenwidth - virtualscreen.Width) / 2;
 
-            virtualscreen.Y = lscrollx;
-            virtualscreen.X = lscrolly;
+            virtualscreen.Y = shifty;
+            virtualscreen.X = shiftx;
 
             // InputManager receives the letterbox offset and the real-to-virtual scale factor.
-            InputManager.shifty = lscrollx;
-            InputManager.shiftx = lscrolly;
+            InputManager.shifty = shifty;
+            InputManager.shiftx = shiftx;
             InputManager.resize = resizecof;
 
         }
