@@ -28,7 +28,6 @@ namespace Color_Lines
         public InterstitialAd interstitialAd;
 
         Game1 g;
-        View _view;
 
         const string bannerID = "ca-app-pub-0000000000000000/0000000000";
         const string testDeviceID = "test";
@@ -86,7 +85,7 @@ namespace Color_Lines
                 if (g != null)
                     g._OnExiting();
             }
-            catch (Exception ex)
+            catch (Exception)
             { }
 
 
@@ -172,7 +171,7 @@ namespace Color_Lines
                         // InterstitialAd.Load is static and requires the main thread
                         InterstitialAd.Load( this /* Context */,
                                                "ca-app-pub-0000000000000000/0000000001",
-                                               adRequest , new InterstitialCallbackinherit());
+                                               adRequest , new InterstitialCallbackOverride());
                     }
                 }
             });

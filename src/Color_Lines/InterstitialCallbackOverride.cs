@@ -1,5 +1,4 @@
 using Android.Gms.Ads.Interstitial;
-using PhantomEngine2D.ScreenManager;
 
 namespace Color_Lines
 {
@@ -7,7 +6,7 @@ namespace Color_Lines
     /// Stores a loaded interstitial on the activity, or clears the stored one on failure. Both
     /// paths reset IsAdsLoading so a later load can start.
     /// </summary>
-    class InterstitialCallbackinherit : InterstitialCallback
+    class InterstitialCallbackOverride : InterstitialCallback
     {
         public override void OnAdLoaded(InterstitialAd interstitialAd)
         {
