@@ -25,8 +25,7 @@ namespace Color_Lines.screens.FinishScreen
         /// </summary>
         private int showad = 1;
         private int timer = 0;
-        private Vector2 pos2 = new Vector2(240, 170);
-        private bool emmit = true;
+        private Vector2 burstpos = new Vector2(240, 170);
 
         public FinishScreen() : base("FinishScreen")
         {
@@ -70,7 +69,7 @@ namespace Color_Lines.screens.FinishScreen
                 FileSystemUtils.Save(ms, recfilename);
             }
 
-            var buttonreset = new ContentButtonWithText()
+            var okbutton = new ContentButtonWithText()
             {
                 NormalDrawable = new TextureDrawable(ContentData.button),
                 ClickedDrawable = new TextureDrawable(ContentData.buttondown),
@@ -82,10 +81,10 @@ namespace Color_Lines.screens.FinishScreen
                 Width = 240,
                 MarginVert = MarginVert,
             };
-            buttonreset.Text = Strings.ok;
-            buttonreset.Click += Button_Click;
+            okbutton.Text = Strings.ok;
+            okbutton.Click += Button_Click;
 
-            var txblock = new TextBlock()
+            var scorelabel = new TextBlock()
             {
                 Text = Strings.score,
                 Font = ContentData.fontscore,
@@ -93,7 +92,7 @@ namespace Color_Lines.screens.FinishScreen
                 MarginVert = 0
             };
 
-            var txblock2 = new TextBlock()
+            var scoretext = new TextBlock()
             {
                 Text = GameResults.Score.ToString(),
                 Font = ContentData.fontscore,
@@ -101,7 +100,7 @@ namespace Color_Lines.screens.FinishScreen
                 MarginVert = MarginVert
             };
 
-            var txblock3 = new TextBlock()
+            var recordlabel = new TextBlock()
             {
                 Text = Strings.record,
                 Font = ContentData.fontscore,
@@ -109,7 +108,7 @@ namespace Color_Lines.screens.FinishScreen
                 MarginVert = 0
             };
 
-            var txblock4 = new TextBlock()
+            var recordtext = new TextBlock()
             {
                 Text = Record.ToString(),
                 Font = ContentData.fontscore,
@@ -122,8 +121,8 @@ namespace Color_Lines.screens.FinishScreen
             gacont.HAlignment = GuiAlignment.Stretch;
 
             var stack = new StackPanel {Orientation = GuiOrientation.Vertical};
-            stack.AddElement(txblock);
-            stack.AddElement(txblock2);
+            stack.AddElement(scorelabel);
+            stack.AddElement(scoretext);
             stack.AddElement(new TextBlock()
             {
                 Text = "*-*-*",
@@ -131,9 +130,9 @@ namespace Color_Lines.screens.FinishScreen
                 TextColor = Color.White,
                 MarginVert = MarginVert
             });
-            stack.AddElement(txblock3);
-            stack.AddElement(txblock4);
-            stack.AddElement(buttonreset);
+            stack.AddElement(recordlabel);
+            stack.AddElement(recordtext);
+            stack.AddElement(okbutton);
 
             gacont.AddElement(stack);
 
@@ -221,14 +220,14 @@ namespace Color_Lines.screens.FinishScreen
             if (timer > 750)
             {
                 timer = 0;
-                pos2 = new Vector2(Commons.r.Next(480), Commons.r.Next(800));
+                burstpos = new Vector2(Commons.r.Next(Commons.ScreenSize.Width), Commons.r.Next(Commons.ScreenSize.Height));
             }
 
             ParticleManager["Emitter"]
-                .ParticleSystem.AddParticles(pos2);
+                .ParticleSystem.AddParticles(burstpos);
 
             ParticleManager["Spark"]
-                .ParticleSystem.AddParticles(pos2);
+                .ParticleSystem.AddParticles(burstpos);
 
             ParticleManager.Update(gameTime);
             gm.Update(gameTime);

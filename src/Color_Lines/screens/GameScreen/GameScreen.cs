@@ -267,7 +267,7 @@ namespace Color_Lines.screens.GameScreen
                 MarginVert = MarginVert,
             };
             buttonundo.Text = Strings.undo;
-            buttonundo.Click += Buttonhowto_Click;
+            buttonundo.Click += Buttonundo_Click;
 
 
             var gacont = new GuiContainer();
@@ -280,7 +280,7 @@ namespace Color_Lines.screens.GameScreen
             gm.RootElement = gacont;
         }
 
-        private void Buttonhowto_Click(object sender, EventArgs e)
+        private void Buttonundo_Click(object sender, EventArgs e)
         {
             if (undo != null)
             {

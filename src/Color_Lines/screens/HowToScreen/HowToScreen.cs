@@ -194,16 +194,16 @@ namespace Color_Lines.screens.HowToScreen
                 {
                     // Adding 1 pixel puts the point just inside the cell at column 5, row 1 rather
                     // than on its border with the neighbouring cell.
-                    var ms = new Point(GetMapPosPoint().X + (int)(tilewidth * 5) + 1, GetMapPosPoint().Y + (int)(tileheight * 1) + 1);
-                    MouseUp(ms);
+                    var releasepos = new Point(GetMapPosPoint().X + (int)(tilewidth * 5) + 1, GetMapPosPoint().Y + (int)(tileheight * 1) + 1);
+                    MouseUp(releasepos);
                 }
 
                 if (tutorialnum == 1)
                 {
                     // Releases just inside the cell at column 5, row 5, the destination for demo
                     // 1.
-                    var ms = new Point(GetMapPosPoint().X + (int)(tilewidth * 5) + 1, GetMapPosPoint().Y + (int)(tileheight * 5) + 1);
-                    MouseUp(ms);
+                    var releasepos = new Point(GetMapPosPoint().X + (int)(tilewidth * 5) + 1, GetMapPosPoint().Y + (int)(tileheight * 5) + 1);
+                    MouseUp(releasepos);
                 }
             }
         }

@@ -93,28 +93,28 @@ namespace Color_Lines.screens.MainScreen
             };
             button_en.Click += Button_en_Click;
 
-            var buttond_de = new ContentButton()
+            var button_de = new ContentButton()
             {
                 NormalDrawable = new TextureDrawable(ContentData.buttonde),
                 ClickedDrawable = new TextureDrawable(ContentData.buttonde),
                 MarginVert = MarginVert,
                 MarginHoriz = MarginVert / 2
             };
-            buttond_de.Click += Button_de_Click;
+            button_de.Click += Button_de_Click;
 
 
-            var buttond_uk = new ContentButton()
+            var button_uk = new ContentButton()
             {
                 NormalDrawable = new TextureDrawable(ContentData.buttonuk),
                 ClickedDrawable = new TextureDrawable(ContentData.buttonuk),
                 MarginVert = MarginVert,
                 MarginHoriz = MarginVert / 2
             };
-            buttond_uk.Click += Button_uk_Click;
+            button_uk.Click += Button_uk_Click;
 
             ButtonsStack.AddElement(button_en);
-            ButtonsStack.AddElement(buttond_de);
-            ButtonsStack.AddElement(buttond_uk);
+            ButtonsStack.AddElement(button_de);
+            ButtonsStack.AddElement(button_uk);
             stack.AddElement(ButtonsStack);
 
 
