@@ -300,7 +300,7 @@ namespace CALVOBEX.Monogame.ParticleSystem
                             {
                                 //particles start glittering!
                                 int randColor = random.Next(0, BaseColorArray.Length);
-                                color = CE.FromColor(BaseColorArray[randColor], alpha);
+                                color = ColorHelper.FromColor(BaseColorArray[randColor], alpha);
                             }
                         }
                         else
@@ -316,7 +316,7 @@ namespace CALVOBEX.Monogame.ParticleSystem
                             {
                                 //particles start glittering!
                                 int randColor = random.Next(0, BaseColorArray.Length);
-                                color = CE.FromColor(BaseColorArray[randColor], alpha);
+                                color = ColorHelper.FromColor(BaseColorArray[randColor], alpha);
                             }
                         }
 

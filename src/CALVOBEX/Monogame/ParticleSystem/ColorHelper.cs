@@ -6,7 +6,7 @@ namespace CALVOBEX.Monogame.ParticleSystem
     /// <summary>
     /// Colour helpers for the particle systems.
     /// </summary>
-    public static class CE
+    public static class ColorHelper
     {
         /// <summary>
         /// The colour's RGB with the given alpha (0–1), not premultiplied, built the same way as
