@@ -380,13 +380,13 @@ namespace Color_Lines.gamefield
                     // pointer.
                     draggableRect.X = pos.X - draggableRect.Width / 2;
                     draggableRect.Y = pos.Y - draggableRect.Height / 2;
-                    draggablescolar = t.Color;
+                    draggablecolor = t.Color;
                 }
 
 
             }
         }
-        Color draggablescolar = Color.White;
+        Color draggablecolor = Color.White;
         public void MouseUp(Point pos)
         {
             ismousedown = false;
@@ -742,7 +742,7 @@ namespace Color_Lines.gamefield
             // Drawn last so the dragged ball sits above every other layer.
             if (ismousedown)
             {
-                sb.Draw(ContentData.tile, draggableRect, draggablescolar);
+                sb.Draw(ContentData.tile, draggableRect, draggablecolor);
             }
         }
         Point SelectedCell = Point.Zero;

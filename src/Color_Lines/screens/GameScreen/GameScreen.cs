@@ -31,7 +31,7 @@ namespace Color_Lines.screens.GameScreen
         private int scoreherotodraw;
         private Rectangle nextcolorsize = new Rectangle(0, 0, 28, 28);
         private MemoryStream ms;
-        private MemoryStream mssccore;
+        private MemoryStream msLoadScore;
         private MemoryStream msLoadNextIds;
 
         /// <summary>
@@ -40,7 +40,7 @@ namespace Color_Lines.screens.GameScreen
         /// </summary>
         private bool load;
         private bool loadscore;
-        private bool LoadNextIds;
+        private bool loadnextids;
 
         public GameScreen() : base("GameScreen")
         {
@@ -86,7 +86,7 @@ namespace Color_Lines.screens.GameScreen
         /// </summary>
         public bool _LoadScore(MemoryStream memoryStream)
         {
-            mssccore = memoryStream;
+            msLoadScore = memoryStream;
             loadscore = true;
             return true;
         }
@@ -99,7 +99,7 @@ namespace Color_Lines.screens.GameScreen
         public void _LoadNextIds(MemoryStream ms)
         {
             msLoadNextIds = ms;
-            LoadNextIds = true;
+            loadnextids = true;
         }
 
         public MemoryStream Save()
@@ -173,15 +173,15 @@ namespace Color_Lines.screens.GameScreen
 
                 if (loadscore == true)
                 {
-                    gf._LoadScore(mssccore);
+                    gf._LoadScore(msLoadScore);
                     loadscore = false;
-                    mssccore = null;
+                    msLoadScore = null;
                 }
 
-                if (LoadNextIds == true)
+                if (loadnextids == true)
                 {
                     gf.LoadNextIds(msLoadNextIds);
-                    LoadNextIds = false;
+                    loadnextids = false;
                     msLoadNextIds = null;
                 }
             }
